@@ -3,8 +3,6 @@
 // Shortcut.Create calls are here. Save() writes the shortcut file as plain "name=value" lines.
 
 namespace IWshRuntimeLibrary {
-    using System;
-
     public interface WshShell {
         object CreateShortcut(string PathLink);
     }
