@@ -314,16 +314,18 @@ namespace LZIESetDotNet {
                     numbers.Add(keyName.Substring("Range".Length));
 
                     RegistryKey subKey = domainsKey.OpenSubKey(keyName, true);
-                    if (subKey.GetValue(":Range").Equals(ip)) {
+                    if (ip.Equals(subKey.GetValue(":Range"))) {
                         hit = true;
                         object oldValue = subKey.GetValue(protocol);
                         // If the scheme is already set on the matching range, the existing value
                         // is kept and the scan stops.
                         if (oldValue != null) {
+                            subKey.Close();
                             break;
                         }
                         subKey.SetValue(protocol, 2, RegistryValueKind.DWord);
                     }
+                    subKey.Close();
                 }
 
                 if (!hit) {
@@ -333,7 +335,9 @@ namespace LZIESetDotNet {
 
                     subKey.SetValue(":Range", ip, RegistryValueKind.String);
                     subKey.SetValue(protocol, 2, RegistryValueKind.DWord);
+                    subKey.Close();
                 }
+                domainsKey.Close();
             }
             catch (System.Exception e) {
                 return "添加信任站点 for ip 过程出错：" + e.Message;
@@ -361,6 +365,7 @@ namespace LZIESetDotNet {
                     }
                     // DWORD 2 under the scheme name maps that scheme to the Trusted sites zone.
                     subKey.SetValue(protocol, 2, RegistryValueKind.DWord);
+                    subKey.Close();
                 }
                 else {
                     string lastName = parts[0];
@@ -375,7 +380,10 @@ namespace LZIESetDotNet {
                         subKey = parentKey.CreateSubKey(lastName, RegistryKeyPermissionCheck.ReadWriteSubTree);
                     }
                     subKey.SetValue(protocol, 2, RegistryValueKind.DWord);
+                    subKey.Close();
+                    parentKey.Close();
                 }
+                domainsKey.Close();
 
             }
             catch (System.Exception e) {
