@@ -447,11 +447,8 @@ namespace LZIESetDotNet {
         }
 
         private static bool isNumber(string value) {
-            int c;
-            foreach (char s in value) {
-                c = s;
-                // 48..57 are the character codes of '0'..'9'.
-                if (c >= 48 && c <= 57) {
+            foreach (char c in value) {
+                if (c >= '0' && c <= '9') {
                     continue;
                 }
                 return false;
