@@ -459,8 +459,8 @@ namespace LZIESetDotNet {
         /// True when every dot-separated part is all digits. The range of each number is not
         /// checked, and an empty part also counts as numeric, e.g. "1..2".
         /// </summary>
-        private static bool isIP(string url) {
-            foreach (string str in url.Split('.')) {
+        private static bool isIP(string hostname) {
+            foreach (string str in hostname.Split('.')) {
                 if (!isNumber(str)) return false;
             }
             return true;
