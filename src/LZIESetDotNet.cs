@@ -578,7 +578,6 @@ namespace LZIESetDotNet
 			fullPath = fullPath.Replace("\\\\", "\\");
 
 			string dir = fullPath.Substring(0, fullPath.LastIndexOf("\\"));
-			string filename = fullPath.Substring(fullPath.LastIndexOf("\\") + 1, fullPath.Length - (fullPath.LastIndexOf("\\") + 1));
 
 			DirectoryInfo dirinfo = new DirectoryInfo(dir);
 			if (!dirinfo.Exists) {
