@@ -6,9 +6,17 @@ namespace LZIESetDotNet.Tests {
     using Microsoft.Win32;
     using Xunit;
 
+    // Mono's registry saves a changed key from a Timer 3 s later. An AppDomain unload that meets
+    // such pending timers can hang the runner, so the fixture waits them out after the tests.
+    public class RegistrySaveTimers : IDisposable {
+        public void Dispose() {
+            System.Threading.Thread.Sleep(3500);
+        }
+    }
+
     // One class, so the tests run one after another: they share set.config, Log\ and the registry
     // under the HOME that the README's test command makes fresh.
-    public class JobTests {
+    public class JobTests : IClassFixture<RegistrySaveTimers> {
         const string ZoneMap = @"Software\Microsoft\Windows\CurrentVersion\Internet Settings\ZoneMap\";
         static readonly string BaseDir = AppDomain.CurrentDomain.BaseDirectory;
 
